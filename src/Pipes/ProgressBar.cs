@@ -1,0 +1,10 @@
+/*
+ * Declares an empty internal class with no members.
+ */
+namespace Pipes
+{
+    class ProgressBar
+    {
+
+    }
+}
