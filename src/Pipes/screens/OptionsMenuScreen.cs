@@ -8,7 +8,6 @@ using ZalsaVik;
 using ZalsaVik.support;
 using ZalsaVik.screens;
 using System.Collections.Generic;
-using MonoMac.CoreAnimation;
 using Microsoft.Xna.Framework.Media;
 
 

@@ -212,7 +212,7 @@ namespace ZalsaVik.screens
 
 			//config mouse cursor images depends on current mode
 
-			if (grid.Mode == MODE.ROTATE) {
+			if (grid.Mode == MODE.NORMAL) {
 				UISprites ["cursor"].Draw (spriteBatch, cursorWorldPos, Color.White * TransitionAlpha);
 			} else if (grid.Mode == MODE.REMOVE_LOCK) {
 				UISprites ["cursorKey"].Draw (spriteBatch, cursorWorldPos, Color.White * TransitionAlpha);
