@@ -6,7 +6,7 @@
  * overwriting the saved value with the one just restored. Each box owns exactly one setting, and
  * the three layer boxes all take their lists from StylesOpt.LayersList().
  */
-using MyClass;
+using static Pipes.MyClass;
 using System.Windows;
 using System.Windows.Controls;
 
