@@ -103,9 +103,28 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
     }
 
+    /// <summary>
+    /// The objects that a block definition or a table owns, listed without the erased ones.
+    /// </summary>
+    class OwnedIds
+    {
+        readonly List<ObjectId> ids = new List<ObjectId>();
+
+        internal ObjectId Add(Database db, DBObject obj)
+        {
+            ids.Add(db.Add(obj));
+            return obj.Id;
+        }
+
+        internal IEnumerator<ObjectId> GetEnumerator()
+        {
+            return ids.FindAll(id => !id.db.objects[id.handle].IsErased).GetEnumerator();
+        }
+    }
+
     public class BlockTableRecord : SymbolTableRecord, IEnumerable<ObjectId>
     {
-        internal readonly List<ObjectId> entities = new List<ObjectId>();
+        readonly OwnedIds entities = new OwnedIds();
 
         public bool IsLayout { get; internal set; }
 
@@ -113,22 +132,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public ObjectId AppendEntity(Entity entity)
         {
-            Id.Database.Add(entity);
-            entities.Add(entity.Id);
-            return entity.Id;
+            return entities.Add(Id.Database, entity);
         }
 
-        public IEnumerator<ObjectId> GetEnumerator()
-        {
-            return entities.FindAll(id => !id.db.objects[id.handle].IsErased).GetEnumerator();
-        }
+        public IEnumerator<ObjectId> GetEnumerator() { return entities.GetEnumerator(); }
 
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public class SymbolTable : DBObject, IEnumerable<ObjectId>
     {
-        internal readonly List<ObjectId> records = new List<ObjectId>();
+        readonly OwnedIds records = new OwnedIds();
 
         public bool Has(string name)
         {
@@ -159,15 +173,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal ObjectId Add(SymbolTableRecord record)
         {
-            Id.Database.Add(record);
-            records.Add(record.Id);
-            return record.Id;
+            return records.Add(Id.Database, record);
         }
 
-        public IEnumerator<ObjectId> GetEnumerator()
-        {
-            return records.FindAll(id => !id.db.objects[id.handle].IsErased).GetEnumerator();
-        }
+        public IEnumerator<ObjectId> GetEnumerator() { return records.GetEnumerator(); }
 
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
