@@ -20,12 +20,12 @@ namespace ZalsaVik.support
 		float framesPerSecond;
 		float time;
 		int step;
+		int currentFrame;
+		float layerDepth;
 
 		public Vector2 Origin { get; set; }
 		public float Rotation { get; set; }
 		public float Scale { get; set; }
-		public float LayerDepth { get; set; }
-		public int CurrentFrame { get; private set; }
 
 		public Sprite (Texture2D texture) : this (texture, 1, 0)
 		{
@@ -51,7 +51,7 @@ namespace ZalsaVik.support
 			Origin = origin;
 			Rotation = rotation;
 			Scale = scale;
-			LayerDepth = layerDepth;
+			this.layerDepth = layerDepth;
 		}
 
 		public Texture2D Texture
@@ -77,23 +77,23 @@ namespace ZalsaVik.support
 			while (time >= 1 / framesPerSecond) {
 				time -= 1 / framesPerSecond;
 				step = (step + 1) % (frames + pauseFrames);
-				CurrentFrame = Math.Min (step, frames - 1);
+				currentFrame = Math.Min (step, frames - 1);
 			}
 		}
 
 		public void Draw (SpriteBatch sb, Vector2 position)
 		{
-			DrawFrame (sb, CurrentFrame, position, Color.White, SpriteEffects.None);
+			DrawFrame (sb, currentFrame, position, Color.White, SpriteEffects.None);
 		}
 
 		public void Draw (SpriteBatch sb, Vector2 position, Color color)
 		{
-			DrawFrame (sb, CurrentFrame, position, color, SpriteEffects.None);
+			DrawFrame (sb, currentFrame, position, color, SpriteEffects.None);
 		}
 
 		public void Draw (SpriteBatch sb, Vector2 position, SpriteEffects effects)
 		{
-			DrawFrame (sb, CurrentFrame, position, Color.White, effects);
+			DrawFrame (sb, currentFrame, position, Color.White, effects);
 		}
 
 		/// <summary>
@@ -103,7 +103,7 @@ namespace ZalsaVik.support
 		{
 			frame = MathHelper.Clamp (frame, 0, frames - 1);
 			Rectangle source = new Rectangle ((frame % columns) * Width, (frame / columns) * Height, Width, Height);
-			sb.Draw (texture, position, source, color, Rotation, Origin, Scale, effects, LayerDepth);
+			sb.Draw (texture, position, source, color, Rotation, Origin, Scale, effects, layerDepth);
 		}
 	}
 }

@@ -95,7 +95,7 @@ namespace ZalsaVik.screens.management
 
 		public override void Draw (GameTime gameTime)
 		{
-			foreach (GameScreen screen in screens.ToArray ()) {
+			foreach (GameScreen screen in screens) {
 				if (screen.ScreenState == ScreenState.Hidden)
 					continue;
 				screen.Draw (gameTime);
