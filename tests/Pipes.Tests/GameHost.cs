@@ -42,7 +42,7 @@ namespace Pipes.Tests
 				host.current = this;
 				if (!host.stopping && (bool)shouldExit.GetValue (this)) {
 					shouldExit.SetValue (this, false);
-					typeof (Game).GetField ("_suppressDraw", BindingFlags.NonPublic | BindingFlags.Instance).SetValue (this, false);
+					suppressDraw.SetValue (this, false);
 					host.exitRequests++;
 				}
 				Action work;
@@ -52,6 +52,7 @@ namespace Pipes.Tests
 		}
 
 		static readonly FieldInfo shouldExit = typeof (Game).GetField ("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance);
+		static readonly FieldInfo suppressDraw = typeof (Game).GetField ("_suppressDraw", BindingFlags.NonPublic | BindingFlags.Instance);
 		readonly ConcurrentQueue<Action> pending = new ConcurrentQueue<Action> ();
 		volatile TestGame current;
 		volatile bool stopping;
@@ -193,26 +194,24 @@ namespace Pipes.Tests
 			Click (bounds.Center.ToVector2 ());
 		}
 
-		public static T Field<T> (object obj, string name)
+		static FieldInfo FindField (object obj, string name)
 		{
 			for (Type t = obj.GetType (); t != null; t = t.BaseType) {
 				FieldInfo f = t.GetField (name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
 				if (f != null)
-					return (T)f.GetValue (obj);
+					return f;
 			}
 			throw new MissingFieldException (obj.GetType ().Name, name);
 		}
 
+		public static T Field<T> (object obj, string name)
+		{
+			return (T)FindField (obj, name).GetValue (obj);
+		}
+
 		public static void SetField (object obj, string name, object value)
 		{
-			for (Type t = obj.GetType (); t != null; t = t.BaseType) {
-				FieldInfo f = t.GetField (name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-				if (f != null) {
-					f.SetValue (obj, value);
-					return;
-				}
-			}
-			throw new MissingFieldException (obj.GetType ().Name, name);
+			FindField (obj, name).SetValue (obj, value);
 		}
 
 		public void Dispose ()

@@ -13,11 +13,16 @@ namespace Pipes.Tests
 {
     public class AddInTests
     {
+        // The host loads the add-in once, as it does at its start.
+        static AddInTests()
+        {
+            AddInLoader.Load(typeof(PipesApp).Assembly);
+        }
+
         static Document Open(string drawing)
         {
             string file = Path.GetTempFileName();
             File.WriteAllText(file, drawing);
-            AddInLoader.Load(typeof(PipesApp).Assembly);
             return Application.DocumentManager.Open(file);
         }
 
