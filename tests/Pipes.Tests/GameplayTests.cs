@@ -166,7 +166,12 @@ namespace Pipes.Tests
 			host.Do (g => GameHost.SetField (grid, "score", 120));
 			host.Do (g => GameHost.SetField (grid, "pressure", 1f));
 			host.WaitFor (g => g.ScreenManager.GetScreens ().Last () is GameOverScreen, "game over");
-			Assert.Equal (120, GameHost.Field<int> (host.Top (), "score"));
+			GameScreen over = host.Top ();
+			Assert.Equal (120, GameHost.Field<int> (over, "score"));
+			host.Press ("Escape");
+			host.Frames (5);
+			Assert.Same (over, host.Top ());
+			Assert.False (over.IsExiting);
 
 			host.ClickEntry ("Play Again");
 			host.WaitFor (g => g.ScreenManager.GetScreens ().Last () is GameplayScreen, "a new game");

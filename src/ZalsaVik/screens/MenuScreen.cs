@@ -9,7 +9,8 @@ namespace ZalsaVik.screens
 	/// <summary>
 	/// A screen with a title and a column of entries centred on a point of the 1920x1080 space.
 	/// Up and Down move the selection and Enter picks it; with useMouse the entry under the
-	/// cursor is selected and a left click picks it. Escape cancels.
+	/// cursor is selected and a left click picks it. Escape calls OnCancel, which by default
+	/// leaves the screen where it is: a menu that Escape should leave overrides it.
 	/// </summary>
 	abstract class MenuScreen : GameScreen
 	{
@@ -87,7 +88,6 @@ namespace ZalsaVik.screens
 
 		protected virtual void OnCancel (PlayerIndex playerIndex)
 		{
-			ExitScreen ();
 		}
 
 		/// <summary>
