@@ -5,6 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
@@ -38,12 +39,12 @@ namespace Pipes
 
         public static List<MyClass.ComboBoxItems> getSurfaces()
         {
-            return ReadNames<Surface>(CivilApplication.ActiveDocument.GetSurfaceIds(), surface => surface.Name);
+            return ReadNames<Surface>(CivilApplication.ActiveDocument.GetSurfaceIds().Cast<ObjectId>(), surface => surface.Name);
         }
 
         public static List<MyClass.ComboBoxItems> GetCatalog()
         {
-            return ReadNames<PressurePartList>(CivilApplication.ActiveDocument.GetPressurePartLists(), list => list.Name);
+            return StyleNames(CivilApplication.ActiveDocument.Styles.GetPressurePartLists());
         }
 
         public static List<MyClass.ComboBoxItems> AlignLabels()

@@ -1,10 +1,13 @@
 /*
  * Stand-in for the CAD host's civil-engineering layer: the civil document of the active drawing,
- * with its surfaces, pressure part lists, styles and label set styles, each a named object that
- * the drawing file lists.
+ * with its surfaces, styles, label set styles and pressure part lists (read through the styles
+ * root's extension method, as on the host), each a named object that the drawing file lists.
  */
+using System.Collections;
+using System.Collections.Generic;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 
@@ -29,11 +32,6 @@ namespace Autodesk.Civil.DatabaseServices
     {
         public string Name { get; set; }
     }
-
-    public class PressurePartList : DBObject
-    {
-        public string Name { get; set; }
-    }
 }
 
 namespace Autodesk.Civil.DatabaseServices.Styles
@@ -41,6 +39,35 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     public class StyleBase : DBObject
     {
         public string Name { get; set; }
+    }
+
+    public class PressurePartList : StyleBase
+    {
+    }
+
+    /// <summary>
+    /// The ids of one kind of style in the drawing, in the drawing's order.
+    /// </summary>
+    public class StyleCollectionBase : IEnumerable<ObjectId>
+    {
+        readonly List<ObjectId> ids;
+
+        internal StyleCollectionBase(List<ObjectId> ids)
+        {
+            this.ids = ids;
+        }
+
+        public IEnumerator<ObjectId> GetEnumerator() { return ids.GetEnumerator(); }
+
+        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    public static class StylesRootPressurePipesExtension
+    {
+        public static StyleCollectionBase GetPressurePartLists(this StylesRoot styles)
+        {
+            return styles.pressurePartLists;
+        }
     }
 }
 
@@ -66,26 +93,33 @@ namespace Autodesk.Civil.ApplicationServices
 
         public StylesRoot Styles { get; private set; }
 
-        public ObjectIdCollection GetSurfaceIds() { return database.civil["SURFACE"]; }
-
-        public ObjectIdCollection GetPressurePartLists() { return database.civil["PARTLIST"]; }
+        public ObjectIdCollection GetSurfaceIds()
+        {
+            ObjectIdCollection ids = new ObjectIdCollection();
+            foreach (ObjectId id in database.civil["SURFACE"])
+                ids.Add(id);
+            return ids;
+        }
     }
 
     public class StylesRoot
     {
         internal StylesRoot(Database database)
         {
-            AlignmentStyles = database.civil["ALIGNMENTSTYLE"];
-            ProfileStyles = database.civil["PROFILESTYLE"];
-            ProfileViewStyles = database.civil["PROFILEVIEWSTYLE"];
-            ProfileViewBandSetStyles = database.civil["PROFILEVIEWBANDSET"];
+            AlignmentStyles = new StyleCollectionBase(database.civil["ALIGNMENTSTYLE"]);
+            ProfileStyles = new StyleCollectionBase(database.civil["PROFILESTYLE"]);
+            ProfileViewStyles = new StyleCollectionBase(database.civil["PROFILEVIEWSTYLE"]);
+            ProfileViewBandSetStyles = new StyleCollectionBase(database.civil["PROFILEVIEWBANDSET"]);
+            pressurePartLists = new StyleCollectionBase(database.civil["PARTLIST"]);
             LabelSetStyles = new LabelSetStylesRoot(database);
         }
 
-        public ObjectIdCollection AlignmentStyles { get; private set; }
-        public ObjectIdCollection ProfileStyles { get; private set; }
-        public ObjectIdCollection ProfileViewStyles { get; private set; }
-        public ObjectIdCollection ProfileViewBandSetStyles { get; private set; }
+        internal readonly StyleCollectionBase pressurePartLists;
+
+        public StyleCollectionBase AlignmentStyles { get; private set; }
+        public StyleCollectionBase ProfileStyles { get; private set; }
+        public StyleCollectionBase ProfileViewStyles { get; private set; }
+        public StyleCollectionBase ProfileViewBandSetStyles { get; private set; }
         public LabelSetStylesRoot LabelSetStyles { get; private set; }
     }
 
@@ -93,11 +127,11 @@ namespace Autodesk.Civil.ApplicationServices
     {
         internal LabelSetStylesRoot(Database database)
         {
-            AlignmentLabelSetStyles = database.civil["ALIGNMENTLABELSET"];
-            ProfileLabelSetStyles = database.civil["PROFILELABELSET"];
+            AlignmentLabelSetStyles = new StyleCollectionBase(database.civil["ALIGNMENTLABELSET"]);
+            ProfileLabelSetStyles = new StyleCollectionBase(database.civil["PROFILELABELSET"]);
         }
 
-        public ObjectIdCollection AlignmentLabelSetStyles { get; private set; }
-        public ObjectIdCollection ProfileLabelSetStyles { get; private set; }
+        public StyleCollectionBase AlignmentLabelSetStyles { get; private set; }
+        public StyleCollectionBase ProfileLabelSetStyles { get; private set; }
     }
 }

@@ -44,29 +44,19 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override int GetHashCode() { return handle.GetHashCode(); }
     }
 
-    public class ObjectIdCollection : IEnumerable<ObjectId>
+    /// <summary>
+    /// A list of ids that, as on the host, enumerates its items as objects.
+    /// </summary>
+    public class ObjectIdCollection : CollectionBase
     {
-        readonly List<ObjectId> ids = new List<ObjectId>();
-
-        public int Count { get { return ids.Count; } }
-
-        public int Add(ObjectId id)
-        {
-            ids.Add(id);
-            return ids.Count - 1;
-        }
-
-        public IEnumerator<ObjectId> GetEnumerator() { return ids.GetEnumerator(); }
-
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+        public int Add(ObjectId id) { return List.Add(id); }
     }
 
     /// <summary>
-    /// Pairs of source and copied ids from a clone.
+    /// The map of source to copied ids that a clone fills on the host; this stand-in fills none.
     /// </summary>
     public class IdMapping
     {
-        internal readonly Dictionary<ObjectId, ObjectId> pairs = new Dictionary<ObjectId, ObjectId>();
     }
 
     public class DBObject : IDisposable
@@ -300,7 +290,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Database : IDisposable
     {
         internal readonly Dictionary<long, DBObject> objects = new Dictionary<long, DBObject>();
-        internal readonly Dictionary<string, ObjectIdCollection> civil = new Dictionary<string, ObjectIdCollection>();
+        internal readonly Dictionary<string, List<ObjectId>> civil = new Dictionary<string, List<ObjectId>>();
         long nextHandle = 1;
 
         static readonly string[] civilKinds = { "SURFACE", "PARTLIST", "ALIGNMENTSTYLE", "ALIGNMENTLABELSET", "PROFILESTYLE", "PROFILELABELSET", "PROFILEVIEWSTYLE", "PROFILEVIEWBANDSET" };
@@ -335,7 +325,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             objects.Clear();
             civil.Clear();
             foreach (string kind in civilKinds)
-                civil[kind] = new ObjectIdCollection();
+                civil[kind] = new List<ObjectId>();
             BlockTableId = Add(new BlockTable());
             LayerTableId = Add(new LayerTable());
             CurrentSpaceId = Blocks.Add(new BlockTableRecord { Name = "*Model_Space", IsLayout = true });
@@ -405,7 +395,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     target.objects[old.handle].Erase();
                 foreach (ObjectId entityId in source)
                     copy.AppendEntity((Entity)objects[entityId.handle].Copy());
-                mapping.pairs[id] = copy.Id;
             }
         }
 

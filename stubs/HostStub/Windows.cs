@@ -82,8 +82,6 @@ namespace Autodesk.AutoCAD.Windows
 
         public bool Visible { get; set; }
 
-        public int Count { get { return palettes.Count; } }
-
         public void AddVisual(string name, Visual control)
         {
             palettes.Add(new KeyValuePair<string, Visual>(name, control));

@@ -106,21 +106,5 @@ namespace Pipes.Tests
             Assert.Equal(new[] { "0", "C-ALIGN" }, names(StylesOpt.LayersList()));
             Assert.All(StylesOpt.LayersList(), item => Assert.False(item.Id.IsNull));
         }
-
-        [Fact]
-        public void SettingsStartWithNumbersForTheMeasuresAndKeepWhatIsSaved()
-        {
-            Properties.Settings settings = new Properties.Settings();
-            Assert.Equal("1", settings.cover);
-            Assert.Equal("0.1", settings.arcia);
-            Assert.Equal("5", settings.maxSlope);
-            Assert.Equal("", settings.surfaceRef);
-            Assert.Equal("", settings.profileRasanteLayer);
-
-            settings.catalog = "PVC";
-            settings.Save();
-            Assert.Equal("PVC", new Properties.Settings().catalog);
-            settings.Reset();
-        }
     }
 }

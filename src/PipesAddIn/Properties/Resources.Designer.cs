@@ -1,7 +1,7 @@
 /*
  * Hand-written: the add-in's resources, embedded in its assembly. GetObject gives a resource's
- * bytes by name; logo is the ribbon buttons' image and pvBlocks the drawing of the pipe blocks
- * that LoadBlocks copies in.
+ * bytes by name: "logo", the ribbon buttons' image, and "pvBlocks", the drawing of the pipe
+ * blocks that LoadBlocks copies in.
  */
 using System.Drawing;
 using System.Globalization;
@@ -42,11 +42,6 @@ namespace Pipes.Properties
         internal static Bitmap logo
         {
             get { return new Bitmap(new MemoryStream((byte[])ResourceManager.GetObject("logo"))); }
-        }
-
-        internal static byte[] pvBlocks
-        {
-            get { return (byte[])ResourceManager.GetObject("pvBlocks"); }
         }
     }
 }
