@@ -281,6 +281,16 @@ namespace Pipes.Tests
 				tee.rotateLeft ();
 				tee.rotateLeft ();
 				Assert.Equal (new[] { Sides.TOP, Sides.LEFT, Sides.RIGHT }, tee.OpenSides);
+
+				// Frames of 0.03 s do not divide a turn: it still ends on its target, so the next
+				// turn is taken.
+				var uneven = new GameTime (TimeSpan.Zero, TimeSpan.FromSeconds (0.03));
+				Tile corner = generator.getLTile (0);
+				corner.rotateLeft ();
+				for (int i = 0; i < 5; i++)
+					corner.Update (uneven, 0);
+				corner.rotateLeft ();
+				Assert.Equal (new[] { Sides.TOP, Sides.LEFT }, corner.OpenSides);
 			});
 		}
 

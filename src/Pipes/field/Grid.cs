@@ -267,8 +267,8 @@ namespace Pipes.field
             // Mouse position relative to the board's top-left corner; e.g. world (1150, 390) gives
             // (250, 250), which is column 2, row 2, index 18.
             WorldPos = WorldPos - screenPosition;
-            int tileX = (int)(WorldPos.X / 100);
-            int tileY = (int)(WorldPos.Y / 100);
+            int tileX = (int)Math.Floor(WorldPos.X / 100);
+            int tileY = (int)Math.Floor(WorldPos.Y / 100);
             if(tileX >= 0 && tileX <= 7 && tileY >= 0 && tileY <= 7)
             {
                 highlightedTile = tileY * 8 + tileX;

@@ -287,11 +287,15 @@ namespace Pipes.field
 				float part = (float)Math.PI/2;
 				// The speed is one quarter turn per rotTime. At 0.0167 s per frame the step is
 				// (1.5708 / 0.1) * 0.0167, about 0.26 rad, so a turn takes about 6 frames. The
-				// sign follows the turn's direction.
+				// sign follows the turn's direction, and the last step stops at the target.
 				float ind = (part / rotTime) * (float)t.ElapsedGameTime.TotalSeconds;
 				if (desiredRot - startRot <= 0)
 				{
 					ind = -ind;
+				}
+				if (Math.Abs(desiredRot - Rotation) < Math.Abs(ind))
+				{
+					ind = desiredRot - Rotation;
 				}
 				Rotation += ind;
 			}
