@@ -1,8 +1,8 @@
 /*
  * Shows a short informational bubble from an icon in the status-bar tray. Both show methods reuse
- * the same tray item and bubble window held in the fields: each call adds the tray item to the
- * status bar, fills the bubble, shows it, and then subscribes a Closed handler that takes the tray
- * item out of the tray again. CloseBarBalloon closes any bubble opened on that shared tray item.
+ * the same tray item held in a field and make a new bubble window: each call adds the tray item to
+ * the status bar, fills the bubble, shows it, and then subscribes a Closed handler that takes the
+ * tray item out of the tray again. CloseBarBalloon closes any bubble opened on that shared tray item.
  */
 using Autodesk.AutoCAD.Windows;
 
@@ -18,7 +18,8 @@ namespace Pipes
         private TrayItemBubbleWindow bw = new TrayItemBubbleWindow();
         public void StatusBarBalloon(string notify)
         {
-
+            // A closed bubble window is disposed, so each call shows a new one.
+            bw = new TrayItemBubbleWindow();
 
             Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.TrayItems.Add(ti);
 
@@ -56,6 +57,7 @@ namespace Pipes
         /// </summary>
         public void StatusBarBalloon2lines(string notify, string text)
         {
+            bw = new TrayItemBubbleWindow();
             Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.TrayItems.Add(ti);
 
             bw.Title = notify;  //"Mensaje"

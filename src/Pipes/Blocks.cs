@@ -254,7 +254,7 @@ namespace Pipes
         /// <summary>
         /// Writes the named embedded resource to "&lt;TempFilePath&gt;\&lt;name&gt;.dwg", so
         /// "pvBlocks" becomes TempFilePath plus "\pvBlocks.dwg", and returns that path, or "" if
-        /// anything fails.
+        /// anything fails, after writing the failure on the command line.
         /// </summary>
         private static string ExtractFileFromResource(string resourceName)
         {
@@ -280,10 +280,11 @@ namespace Pipes
 
                 return path;
             }
-            catch
+            catch (System.Exception ex)
             {
-                // Any failure, including a missing resource or a locked temp file, yields an empty
-                // path instead of an exception.
+                // Any failure, including a missing resource or a locked temp file, is written on
+                // the command line and yields an empty path instead of an exception.
+                Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\nError extracting " + resourceName + ": " + ex.Message);
                 return "";
             }
 

@@ -288,9 +288,9 @@ namespace Pipes
                 double vertExag = graphStyle.VerticalExaggeration;
                 double vertScale = graphStyle.VerticalScale;
 
-                // Cover depth is multiplied by the view's vertical exaggeration; with cover 1.2
-                // and exaggeration 10 the pipe sits 12 units below the ground profile.
-                double upPipe = distanceToSurface * vertExag;
+                // Cover depth is a real depth, not scaled by the view's vertical exaggeration; with
+                // cover 1.2 the pipe sits 1.2 units below the ground profile.
+                double upPipe = distanceToSurface;
 
                 pView.UpgradeOpen();
 
@@ -350,8 +350,8 @@ namespace Pipes
                             // station.
                             alignment.PointLocation(startPoint, 0, ref x, ref y);
                             z = surfaceProfile.ElevationAt(startPoint);
-                            // Elevation is ground minus scaled cover minus diameter; with ground
-                            // 500, cover term 12 and diameter 0.11 the point is at 487.89.
+                            // Elevation is ground minus cover minus diameter; with ground 500,
+                            // cover 1.2 and diameter 0.11 the point is at 498.69.
                             z = z - upPipe - pressurePartDiam;
                             Point3d startPoint3d = new Point3d(x, y, z);
 
@@ -381,9 +381,11 @@ namespace Pipes
                                     if (AccessoryPartId != ObjectId.Null)
                                     {
                                         var appurtPart = tr.GetObject(AccessoryPartId, OpenMode.ForWrite) as PressurePart;
-                                        // ConnectToPipe gets lastPressurePart, which is Null if
-                                        // the previous pipe was not created.
-                                        appurtPart.ConnectToPipe(PressurePipeConnectionPointType.Primary, lastPressurePart);
+                                        // Connected only when the previous pipe was created.
+                                        if (lastPressurePart != ObjectId.Null)
+                                        {
+                                            appurtPart.ConnectToPipe(PressurePipeConnectionPointType.Primary, lastPressurePart);
+                                        }
                                         lastPressurePart = AccessoryPartId;
                                     }
                                 }
@@ -445,12 +447,16 @@ namespace Pipes
                         }
                         catch(Exception ex)
                         {
-
+                            // The next part is not connected across the missing segment, and only
+                            // an accessory that ends this pass is placed at the next start.
+                            lastPressurePart = ObjectId.Null;
+                            lastAccessory = accessories.Count > 0 ? accessories[0] : null;
+                            ed.WriteMessage("\n" + pipeName + " " + startPoint + ": " + ex.Message);
                         }
 
-                        // A failed segment is skipped without a message and the loop still
-                        // advances, so no pass is retried. The next start is the accessory station
-                        // when one ended the pipe, otherwise 6 stations on.
+                        // A failed segment is skipped with a message on the command line and the
+                        // loop still advances, so no pass is retried. The next start is the
+                        // accessory station when one ended the pipe, otherwise 6 stations on.
                         if (accessories.Count > 0)
                         {
                             startPoint = accessories[0].pk;
@@ -518,9 +524,10 @@ namespace Pipes
         }
 
         /// <summary>
-        /// Walks the network's pipes in the order GetPipeIds returns. It snaps each start to the
-        /// previous end and lowers ends that exceed the slope limit. It adds each pipe to the
-        /// profile view and adds a PVI under each pipe end to the layout profile.
+        /// Walks the network's pipes in the order GetPipeIds returns. It snaps each start that meets
+        /// the previous end in plan to that end and brings ends that exceed the slope limit to it.
+        /// It adds each pipe to the profile view and adds a PVI under each pipe end to the layout
+        /// profile.
         /// </summary>
         public static void fixSlopeAndCreateProfileView(PressurePipeNetwork network, MyClass.AlignCollection align)
         {
@@ -532,16 +539,16 @@ namespace Pipes
                 ProfileViewStyle pViewStyle = tr.GetObject(pView.StyleId, OpenMode.ForRead) as ProfileViewStyle;
 
                 Profile surfaceProfile = tr.GetObject(align.surfaceProfileId, OpenMode.ForWrite) as Profile;
-                Profile rasante = tr.GetObject(align.rasanteId, OpenMode.ForRead) as Profile;
+                Profile rasante = tr.GetObject(align.rasanteId, OpenMode.ForWrite) as Profile;
 
 
                 GraphStyle graphStyle = pViewStyle.GraphStyle;
                 double vertExag = graphStyle.VerticalExaggeration;
                 double vertScale = graphStyle.VerticalScale;
 
-                // Arcia depth is scaled by the vertical exaggeration in the same way as the cover.
-                double upPipe = distanceToSurface * vertExag;
-                double upArcia = arcia * vertExag;
+                // Cover and arcia are real depths, not scaled by the vertical exaggeration.
+                double upPipe = distanceToSurface;
+                double upArcia = arcia;
 
                 pView.UpgradeOpen();
 
@@ -560,12 +567,15 @@ namespace Pipes
                 {
                     meter.MeterProgress();
                     PressurePipe pp = tr.GetObject(pipeIds[i], OpenMode.ForWrite) as PressurePipe;
-                    // Each start is moved to the previous pipe's end, so an end lowered on one
-                    // pipe carries into the next pipe's start.
+                    // A start that lies in plan on the previous pipe's end is moved to that end, so
+                    // an end moved on one pipe carries into the next pipe's start.
                     if (i > 0)
                     {
                         PressurePipe ppAnterior = tr.GetObject(pipeIds[i - 1], OpenMode.ForWrite) as PressurePipe;
-                        pp.StartPoint = ppAnterior.EndPoint;
+                        if (new Point2d(ppAnterior.EndPoint.X, ppAnterior.EndPoint.Y).IsEqualTo(new Point2d(pp.StartPoint.X, pp.StartPoint.Y)))
+                        {
+                            pp.StartPoint = ppAnterior.EndPoint;
+                        }
                     }
                     // The comparison uses absolute values, so the sign of double_maxSlope left
                     // over from an earlier pipe does not affect which pipes are changed.
@@ -576,10 +586,10 @@ namespace Pipes
                         {
                             double_maxSlope *= -1;
                         }
-                        // The new end elevation is the start elevation minus the signed limit
+                        // The new end elevation is the start elevation plus the signed limit
                         // times the centre-to-centre length. With start 100, length 6 and positive
-                        // slope at limit 0.05, the end becomes 99.7.
-                        double deltaZ = (double_maxSlope * pp.Length3DCenterToCenter - pp.StartElevation) * -1;
+                        // slope at limit 0.05, the end becomes 100.3.
+                        double deltaZ = pp.StartElevation + double_maxSlope * pp.Length3DCenterToCenter;
                         Point3d tmppoint = pp.EndPoint;
                         pp.EndPoint = new Point3d(tmppoint.X, tmppoint.Y, deltaZ);
                     }
@@ -588,14 +598,14 @@ namespace Pipes
                     pp.AddToProfileView(align.profViewID);
                     try
                     {
-                        // PVI at the pipe's end station, placed below the pipe end by the scaled
-                        // arcia depth plus the outer diameter; any failure to add a PVI is
-                        // ignored.
+                        // PVI at the pipe's end station, placed below the pipe end by the arcia
+                        // depth plus the outer diameter; a failure to add a PVI is written on the
+                        // command line.
                         pvis.AddPVI(pp.EndStation, pp.EndElevation - upArcia - pp.OuterDiameter);
                     }
                     catch (Exception ex)
                     {
-
+                        Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\n" + align.name + " PVI: " + ex.Message);
                     }
                 }
                 meter.Stop();

@@ -42,12 +42,13 @@ namespace Pipes
 
         private void NumberValidationTextBox(object sender, System.Windows.Input.TextCompositionEventArgs e)
         {
-            // Checks only the newly typed text, not the whole box: typing "2", "." and "5" passes
-            // each piece, while "-" or "a" is rejected.
+            // Checks the text the box would hold with the typed text in place of the selection:
+            // typing "2", "." and "5" gives "2.5", while "-", "a" or a second "." is rejected.
             Regex regex = new Regex("^[0-9]*(?:\\.[0-9]*)?$");
+            TextBox box = (TextBox)sender;
             // Setting Handled to true cancels the input, so a rejected character never reaches the
             // box.
-            e.Handled = !regex.IsMatch(e.Text);
+            e.Handled = !regex.IsMatch(box.Text.Remove(box.SelectionStart, box.SelectionLength).Insert(box.SelectionStart, e.Text));
         }
 
         public void InitSurfaces()
@@ -116,8 +117,8 @@ namespace Pipes
         private void surface_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // During construction, setting SelectedIndex raises this event; the stored value is
-            // kept unless it is still empty.
-            if (this.inInitialize && Properties.Settings.Default.surfaceRef != "")
+            // kept unless it is still empty. A cleared box, with nothing selected, saves nothing.
+            if (this.surface.SelectedValue == null || this.inInitialize && Properties.Settings.Default.surfaceRef != "")
                 return;
             Properties.Settings.Default.surfaceRef = this.surface.SelectedValue.ToString();
             Properties.Settings.Default.Save();
@@ -125,7 +126,7 @@ namespace Pipes
 
         private void catalog_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (this.inInitialize && Properties.Settings.Default.catalog != "")
+            if (this.catalog.SelectedValue == null || this.inInitialize && Properties.Settings.Default.catalog != "")
                 return;
             Properties.Settings.Default.catalog = this.catalog.SelectedValue.ToString();
             Properties.Settings.Default.Save();

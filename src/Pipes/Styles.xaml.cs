@@ -340,11 +340,12 @@ namespace Pipes
         /// Saves the picked label name as the new default. During the constructor it writes only
         /// when the setting is still empty, so restoring a saved choice does not trigger an extra
         /// Save. SelectedValue is the name string itself, because the box holds plain names and no
-        /// SelectedValuePath is set.
+        /// SelectedValuePath is set. A box left with no selection, as when an Init method clears
+        /// it, saves nothing.
         /// </summary>
         private void alignLabels_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (inInitialize == false || Properties.Settings.Default.alignLabel == "")
+            if (alignLabels.SelectedValue != null && (inInitialize == false || Properties.Settings.Default.alignLabel == ""))
             {
                 Properties.Settings.Default.alignLabel = alignLabels.SelectedValue.ToString();
                 Properties.Settings.Default.Save();
@@ -356,7 +357,7 @@ namespace Pipes
         /// </summary>
         private void alignStyle_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (inInitialize == false || Properties.Settings.Default.alignStyle == "")
+            if (alignStyle.SelectedValue != null && (inInitialize == false || Properties.Settings.Default.alignStyle == ""))
             {
                 Properties.Settings.Default.alignStyle = alignStyle.SelectedValue.ToString();
                 Properties.Settings.Default.Save();
@@ -368,7 +369,7 @@ namespace Pipes
         /// </summary>
         private void alignLayers_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (inInitialize == false || Properties.Settings.Default.alignLayer == "")
+            if (alignLayers.SelectedValue != null && (inInitialize == false || Properties.Settings.Default.alignLayer == ""))
             {
                 Properties.Settings.Default.alignLayer = alignLayers.SelectedValue.ToString();
                 Properties.Settings.Default.Save();
@@ -380,7 +381,7 @@ namespace Pipes
         /// </summary>
         private void profileViewStyle_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (inInitialize == false || Properties.Settings.Default.profileViewStyle == "")
+            if (profileViewStyle.SelectedValue != null && (inInitialize == false || Properties.Settings.Default.profileViewStyle == ""))
             {
                 Properties.Settings.Default.profileViewStyle = profileViewStyle.SelectedValue.ToString();
                 Properties.Settings.Default.Save();
@@ -392,7 +393,7 @@ namespace Pipes
         /// </summary>
         private void profileViewBand_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (inInitialize == false || Properties.Settings.Default.profileViewBand == "")
+            if (profileViewBand.SelectedValue != null && (inInitialize == false || Properties.Settings.Default.profileViewBand == ""))
             {
                 Properties.Settings.Default.profileViewBand = profileViewBand.SelectedValue.ToString();
                 Properties.Settings.Default.Save();
@@ -404,7 +405,7 @@ namespace Pipes
         /// </summary>
         private void profileSurfaceLabels_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (inInitialize == false || Properties.Settings.Default.profileSurfaceLabel == "")
+            if (profileSurfaceLabels.SelectedValue != null && (inInitialize == false || Properties.Settings.Default.profileSurfaceLabel == ""))
             {
                 Properties.Settings.Default.profileSurfaceLabel = profileSurfaceLabels.SelectedValue.ToString();
                 Properties.Settings.Default.Save();
@@ -416,7 +417,7 @@ namespace Pipes
         /// </summary>
         private void profileSurfaceStyle_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (inInitialize == false || Properties.Settings.Default.profileSurfaceStyle == "")
+            if (profileSurfaceStyle.SelectedValue != null && (inInitialize == false || Properties.Settings.Default.profileSurfaceStyle == ""))
             {
                 Properties.Settings.Default.profileSurfaceStyle = profileSurfaceStyle.SelectedValue.ToString();
                 Properties.Settings.Default.Save();
@@ -428,7 +429,7 @@ namespace Pipes
         /// </summary>
         private void profileSurfaceLayers_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (inInitialize == false || Properties.Settings.Default.profileSurfaceLayer == "")
+            if (profileSurfaceLayers.SelectedValue != null && (inInitialize == false || Properties.Settings.Default.profileSurfaceLayer == ""))
             {
                 Properties.Settings.Default.profileSurfaceLayer = profileSurfaceLayers.SelectedValue.ToString();
                 Properties.Settings.Default.Save();
@@ -440,7 +441,7 @@ namespace Pipes
         /// </summary>
         private void profileRasanteLabels_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (inInitialize == false || Properties.Settings.Default.profileRasanteLabel == "")
+            if (profileRasanteLabels.SelectedValue != null && (inInitialize == false || Properties.Settings.Default.profileRasanteLabel == ""))
             {
                 Properties.Settings.Default.profileRasanteLabel = profileRasanteLabels.SelectedValue.ToString();
                 Properties.Settings.Default.Save();
@@ -452,7 +453,7 @@ namespace Pipes
         /// </summary>
         private void profileRasanteStyle_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (inInitialize == false || Properties.Settings.Default.profileRasanteStyle == "")
+            if (profileRasanteStyle.SelectedValue != null && (inInitialize == false || Properties.Settings.Default.profileRasanteStyle == ""))
             {
                 Properties.Settings.Default.profileRasanteStyle = profileRasanteStyle.SelectedValue.ToString();
                 Properties.Settings.Default.Save();
@@ -464,7 +465,7 @@ namespace Pipes
         /// </summary>
         private void profileRasanteLayers_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (inInitialize == false || Properties.Settings.Default.profileRasanteLayer == "")
+            if (profileRasanteLayers.SelectedValue != null && (inInitialize == false || Properties.Settings.Default.profileRasanteLayer == ""))
             {
                 Properties.Settings.Default.profileRasanteLayer = profileRasanteLayers.SelectedValue.ToString();
                 Properties.Settings.Default.Save();
