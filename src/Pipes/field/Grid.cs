@@ -21,16 +21,11 @@ namespace Pipes.field
 {
     class Grid
 	{
-		/// <summary>
-		/// Index arithmetic in this class uses the literal 8 and the bound 7, so both sizes must
-		/// stay 8 to match it.
-		/// </summary>
 		private const int gridWidth = 8;
         private const int gridHeight = 8;
 		private int gridSize;
 		/// <summary>
-		/// Tile spacing in world units; HandleInput divides by the literal 100 to find the tile
-		/// under the mouse, so the two must agree.
+		/// Tile spacing in world units; HandleInput divides by it to find the tile under the mouse.
 		/// </summary>
 		private int tileWidth = 100;
 		private Tile[] tiles;
@@ -134,7 +129,7 @@ namespace Pipes.field
         /// </summary>
         public float PressureFillRate
         {
-            get { return (float)0.0012 * (float)Level; }
+            get { return 0.0012f * Level; }
         }
         /// <summary>
         /// Taken off pressure on each Update while the flow moves, so pressure falls more slowly
@@ -142,7 +137,7 @@ namespace Pipes.field
         /// </summary>
         public float PressureDrainRate
         {
-            get { return (float)0.0007 * (float)Level; }
+            get { return 0.0007f * Level; }
         }
         public float Pressure
         {
@@ -267,11 +262,11 @@ namespace Pipes.field
             // Mouse position relative to the board's top-left corner; e.g. world (1150, 390) gives
             // (250, 250), which is column 2, row 2, index 18.
             WorldPos = WorldPos - screenPosition;
-            int tileX = (int)Math.Floor(WorldPos.X / 100);
-            int tileY = (int)Math.Floor(WorldPos.Y / 100);
-            if(tileX >= 0 && tileX <= 7 && tileY >= 0 && tileY <= 7)
+            int tileX = (int)Math.Floor(WorldPos.X / tileWidth);
+            int tileY = (int)Math.Floor(WorldPos.Y / tileWidth);
+            if(tileX >= 0 && tileX < gridWidth && tileY >= 0 && tileY < gridHeight)
             {
-                highlightedTile = tileY * 8 + tileX;
+                highlightedTile = tileY * gridWidth + tileX;
             }
             
             switch (mode)
@@ -382,34 +377,34 @@ namespace Pipes.field
                     // that neighbour is on the board and passes tileValid with the opposite side.
                     // A neighbour with a higher index starts in this same pass and updates this
                     // frame; one with a lower index updates next frame.
-                    int j = i / 8;
-                    int ij = i % 8;
+                    int row = i / gridWidth;
+                    int column = i % gridWidth;
                     foreach(Sides side in tiles[i].OpenSides)
                     {
                         switch(side)
                         {
                             case Sides.TOP:
-                                if(j - 1 >= 0 && tileValid(ij, j - 1, Sides.BOTTOM))
+                                if(row - 1 >= 0 && tileValid(column, row - 1, Sides.BOTTOM))
                                 {
-                                    tiles[((j - 1) * 8) + ij].startFilling(Sides.BOTTOM);
+                                    tiles[((row - 1) * gridWidth) + column].startFilling(Sides.BOTTOM);
                                 }
                                 break;
                             case Sides.BOTTOM:
-                                if ((j + 1) < 8 && tileValid(ij, j + 1, Sides.TOP))
+                                if ((row + 1) < gridHeight && tileValid(column, row + 1, Sides.TOP))
                                 {
-                                    tiles[((j + 1) * 8) + ij].startFilling(Sides.TOP);
+                                    tiles[((row + 1) * gridWidth) + column].startFilling(Sides.TOP);
                                 }
                                 break;
                             case Sides.LEFT:
-                                if ((ij - 1) >= 0 && tileValid(ij - 1, j, Sides.RIGHT))
+                                if ((column - 1) >= 0 && tileValid(column - 1, row, Sides.RIGHT))
                                 {
-                                    tiles[(j * 8) + (ij - 1)].startFilling(Sides.RIGHT);
+                                    tiles[(row * gridWidth) + (column - 1)].startFilling(Sides.RIGHT);
                                 }
                                 break;
                             case Sides.RIGHT:
-                                if ((ij + 1) < 8 && tileValid(ij + 1, j, Sides.LEFT))
+                                if ((column + 1) < gridWidth && tileValid(column + 1, row, Sides.LEFT))
                                 {
-                                    tiles[(j * 8) + (ij + 1)].startFilling(Sides.LEFT);
+                                    tiles[(row * gridWidth) + (column + 1)].startFilling(Sides.LEFT);
                                 }
                                 break;
                         }
@@ -514,7 +509,7 @@ namespace Pipes.field
                     ZalsaVik.support.Timer expireTimer = new ZalsaVik.support.Timer(new TimeSpan(0, 0, speedLength), originalFlow);
                     expireTimer.Start();
                     fieldTimers.Add(expireTimer);
-                    speedBonus += (float)0.1;
+                    speedBonus += 0.1f;
                     multiplier += 3;
                     expireTimer.Start();
                     sfx["speedUp"].Play(1f, 0, 0);
@@ -522,7 +517,7 @@ namespace Pipes.field
                     break;
                 case PowerUpType.SPEED_DOWN:
                     ZalsaVik.support.Timer slowTimer = new ZalsaVik.support.Timer(new TimeSpan(0, 0, speedLength), restoreSlowFlow);
-                    speedBonus -= (float)0.1;
+                    speedBonus -= 0.1f;
                     slowTimer.Start();
                     fieldTimers.Add(slowTimer);
                     sfx["slowDown"].Play(1f, 0, 0);
@@ -641,11 +636,11 @@ namespace Pipes.field
             Level++;
             toNextLevel += (Level * Level * 250);
             baseScore += 10;
-            rate += (float)0.2;
+            rate += 0.2f;
             if(Level > 1)
             {
                 animatedText.Add(textID, new AnimatedText("Level Up!", new Vector2(960, 540), new Vector2(960, 500), 
-                    new Vector2((float)1.5, (float)1.5), new Vector2(0, 0), Color.Orange,
+                    new Vector2(1.5f, 1.5f), new Vector2(0, 0), Color.Orange,
                     Color.Transparent, 4, font));
                 textID++;
             }
@@ -697,13 +692,13 @@ namespace Pipes.field
         //For the speed up power up
         private void originalFlow()
         {
-            speedBonus -= (float)0.1;
+            speedBonus -= 0.1f;
             multiplier -= 3;
         }
         //For the speed down power up
         private void restoreSlowFlow()
         {
-            speedBonus += (float)0.1;
+            speedBonus += 0.1f;
         }
         /// <summary>
         /// Undoes one MULT power-up when its multLength-second timer ends.
@@ -752,18 +747,18 @@ namespace Pipes.field
 		{ 
 			// E.g. i = 10 is row 1, column 2, so it maps to (900 + 250, 140 + 150) = (1150, 290),
 			// the tile's centre.
-			int j = i / 8;
-			int ij = i % 8;
-			return screenPosition + new Vector2((ij * tileWidth) + tileCenter, (j * tileWidth) + tileCenter);
+			int row = i / gridWidth;
+			int column = i % gridWidth;
+			return screenPosition + new Vector2((column * tileWidth) + tileCenter, (row * tileWidth) + tileCenter);
 		}
 		//get tile from grid by x,y grid position
 		public Tile getTile(int x, int y)
 		{
-		    if (x < 0 || x > 7 || y < 0 || y > 7)
+		    if (x < 0 || x >= gridWidth || y < 0 || y >= gridHeight)
 			{
 				throw new ArgumentOutOfRangeException();
 			}
-			return tiles[y * 8 + x];
+			return tiles[y * gridWidth + x];
 		}
 
         //called from game to stop pressure noise
@@ -785,12 +780,12 @@ namespace Pipes.field
                 new Vector2(0.001f, 0.001f), //sizeX
                 direction, //velocity
                 new Vector2((float)Math.PI / 10, -(float)(Math.PI / 10)), //angle
-                new Vector2(1, (float)1.5), //rotation speed
-                new Vector2((float)1.5, (float)1.7), //scale x
-                new Vector2(2, (float)2.4), //scale y
+                new Vector2(1, 1.5f), //rotation speed
+                new Vector2(1.5f, 1.7f), //scale x
+                new Vector2(2, 2.4f), //scale y
                 Color.White, //color 1
                 /*end*/
-                new Color((float)1, (float)1, (float)1, (float)0.65), //color 2
+                new Color(1f, 1f, 1f, 0.65f), //color 2
                 Color.Transparent, //color 3
                 Color.Transparent, //color 4
                 new Vector2(300, 450), //alpha fade in/out time
@@ -808,7 +803,7 @@ namespace Pipes.field
         /// </summary>
         private AnimatedText newScoreText(Vector2 start, String text)
         {
-            return new AnimatedText(text, start, start + new Vector2(20, -40), new Vector2(1, (float)1.25), new Vector2(0, (float)0.5), Color.Orange,
+            return new AnimatedText(text, start, start + new Vector2(20, -40), new Vector2(1, 1.25f), new Vector2(0, 0.5f), Color.Orange,
                                     Color.Transparent, 3, font);
         }
         /// <summary>
@@ -817,7 +812,7 @@ namespace Pipes.field
         /// </summary>
         private AnimatedText newInfoText(Vector2 start, String text, Color startColor)
         {
-            return new AnimatedText(text, start + new Vector2(0, 20), start + new Vector2(0, 80), new Vector2((float)0.65, (float)0.65), new Vector2(0, 0), startColor,
+            return new AnimatedText(text, start + new Vector2(0, 20), start + new Vector2(0, 80), new Vector2(0.65f, 0.65f), new Vector2(0, 0), startColor,
                                     Color.Transparent, 3, font);
         }
 	}
