@@ -28,8 +28,6 @@ namespace Pipes.screens
 		{
 
 			//menu entries
-			var spriteColor = fontColor;
-
 			MenuEntry playGameMenuEntry = new MenuEntry("Play Game",fontColor);
 			MenuEntry howToPlay = new MenuEntry("How To Play",fontColor);
 			MenuEntry optionsMenuEntry = new MenuEntry("Options",fontColor);

@@ -25,8 +25,6 @@ namespace Pipes.screens
 		MenuEntry res;
 		MenuEntry fullscreen;
 
-		static Dictionary<string, Int32> h;
-
 		public OptionsMenuScreen(Sprite cursor, Texture2D bg, Texture2D logo)
 			: base(string.Empty, new Vector2(1350, 625), true)
 		{

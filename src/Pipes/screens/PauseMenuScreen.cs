@@ -21,7 +21,7 @@ namespace Pipes.screens
         //Game screen
         GameplayScreen screen;
 
-        //Cusor sprite
+        //Cursor sprite
         Sprite cursor;
 
         public PauseMenuScreen(Camera camera, GameplayScreen screen, Sprite cursor) : base("Paused", new Vector2(960, 175), true)
@@ -31,27 +31,25 @@ namespace Pipes.screens
 
             // Create our menu entries.
             MenuEntry resumeGameMenuEntry = new MenuEntry("Resume Game", Color.White);
-            // The variable names differ from the labels: this entry goes to the main menu, and the
-            // next one exits the game.
-            MenuEntry quitGameMenuEntry = new MenuEntry("Main Menu", Color.White);
-            MenuEntry endGameMenuEntry = new MenuEntry("Exit", Color.White);
+            MenuEntry mainMenuEntry = new MenuEntry("Main Menu", Color.White);
+            MenuEntry exitGameMenuEntry = new MenuEntry("Exit", Color.White);
 
             // Hook up menu event handlers.
             resumeGameMenuEntry.Selected += OnCancel;
-            quitGameMenuEntry.Selected += QuitGameMenuEntrySelected;
-            endGameMenuEntry.Selected += ExitGameMenuEntrySelected;
+            mainMenuEntry.Selected += MainMenuEntrySelected;
+            exitGameMenuEntry.Selected += ExitGameMenuEntrySelected;
 
             // Add entries to the menu.
             MenuEntries.Add(resumeGameMenuEntry);
-            MenuEntries.Add(quitGameMenuEntry);
-            MenuEntries.Add(endGameMenuEntry);
+            MenuEntries.Add(mainMenuEntry);
+            MenuEntries.Add(exitGameMenuEntry);
 
             // Kept only so that resuming can clear its paused flag.
             this.screen = screen;
         }
 
         // Event handler for when the Main Menu menu entry is selected.
-        void QuitGameMenuEntrySelected(object sender, PlayerIndexEventArgs e)
+        void MainMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
             LoadingScreen.Load(ScreenManager,false, null, new MainMenuScreen(ScreenManager.Game.Content));
         }
@@ -82,7 +80,7 @@ namespace Pipes.screens
             sb.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, null, null, ScreenManager.camera.UITransformation());
             // Scaling white by TransitionAlpha makes the cursor fade in and out with the menu.
             cursor.Draw(sb, cursorPosition, Color.White * TransitionAlpha);
-            sb.End(); ;
+            sb.End();
         }
     }
 }
