@@ -26,17 +26,17 @@ namespace Pipes.field {
 		/// <summary>
 		/// Rounds desiredRot to whole quarter turns; the +0.1 absorbs float error, e.g. 0.9999
 		/// becomes 1.0999 and then 1. Each step moves the openings one side clockwise: 0 is BOTTOM
-		/// and RIGHT, 1 is LEFT and BOTTOM. For a negative angle the +3 maps e.g. −π/2 (inc −0.9,
+		/// and RIGHT, 1 is LEFT and BOTTOM. For a negative angle the +3 maps e.g. −π/2 (turns −0.9,
 		/// truncated to 0) to 3, the same as 3π/2.
 		/// </summary>
 		private void updateSides() {
 			openSides.Clear();
-			float inc = desiredRot / (float)(Math.PI / 2) + 0.1f;
-			int rot = (int)inc % 4;
-			if (inc < 0) {
-				rot += 3;
+			float turns = desiredRot / (float)(Math.PI / 2) + 0.1f;
+			int angle = (int)turns % 4;
+			if (turns < 0) {
+				angle += 3;
 			}
-			switch (rot) {
+			switch (angle) {
 			case 0 :
 				openSides.Add(Sides.BOTTOM);
 				openSides.Add(Sides.RIGHT);

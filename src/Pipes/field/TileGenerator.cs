@@ -131,31 +131,31 @@ namespace Pipes.field
 			if (power < 0.15) { // 15% chance
 				newTile.PowerUpSprite = new Sprite (powerUpImages ["speedup"], 1, 0);
 				newTile.givePowerUp (PowerUpType.SPEED_UP);
-                newTile.PowerUpSprite.Origin = new Vector2((float)(newTile.PowerUpSprite.Width / 2), (float)(newTile.PowerUpSprite.Height / 2));
+                newTile.PowerUpSprite.Origin = new Vector2(newTile.PowerUpSprite.Width / 2, newTile.PowerUpSprite.Height / 2);
 			}
 			else if ((.15 <= power) && (power < 0.3)) { // 15% chance
 				newTile.PowerUpSprite = new Sprite (powerUpImages ["speeddown"], 1, 0);
 				newTile.givePowerUp (PowerUpType.SPEED_DOWN);
-                newTile.PowerUpSprite.Origin = new Vector2((float)(newTile.PowerUpSprite.Width / 2), (float)(newTile.PowerUpSprite.Height / 2));
+                newTile.PowerUpSprite.Origin = new Vector2(newTile.PowerUpSprite.Width / 2, newTile.PowerUpSprite.Height / 2);
 			}
 			else if ((.30 <= power) && (power < 0.55)) { // 25%
 				newTile.PowerUpSprite = new Sprite(powerUpImages["multiplier"], 1, 0);
 				newTile.givePowerUp (PowerUpType.MULT);
-                newTile.PowerUpSprite.Origin = new Vector2((float)(newTile.PowerUpSprite.Width / 2), (float)(newTile.PowerUpSprite.Height / 2));
+                newTile.PowerUpSprite.Origin = new Vector2(newTile.PowerUpSprite.Width / 2, newTile.PowerUpSprite.Height / 2);
 			}
 			else if ((.55 <= power) && (power < 0.77)) { // 22%
 				newTile.PowerUpSprite = new Sprite (powerUpImages ["lock"], 1, 0);
 				newTile.givePowerUp (PowerUpType.LOCK);
-                newTile.PowerUpSprite.Origin = new Vector2((float)(newTile.PowerUpSprite.Width / 2), (float)(newTile.PowerUpSprite.Height / 2));
+                newTile.PowerUpSprite.Origin = new Vector2(newTile.PowerUpSprite.Width / 2, newTile.PowerUpSprite.Height / 2);
 			}
 			else if ((.77 <= power) && (power <= 0.90)) { // 13%
 				newTile.PowerUpSprite = new Sprite (powerUpImages ["key"], 1, 0);
 				newTile.givePowerUp (PowerUpType.KEY);
-                newTile.PowerUpSprite.Origin = new Vector2((float)(newTile.PowerUpSprite.Width / 2), (float)(newTile.PowerUpSprite.Height / 2));
+                newTile.PowerUpSprite.Origin = new Vector2(newTile.PowerUpSprite.Width / 2, newTile.PowerUpSprite.Height / 2);
 			} else {
 				newTile.PowerUpSprite = new Sprite (powerUpImages ["swap"], 1, 0);
 				newTile.givePowerUp (PowerUpType.SWAP);
-                newTile.PowerUpSprite.Origin = new Vector2((float)(newTile.PowerUpSprite.Width / 2), (float)(newTile.PowerUpSprite.Height / 2));
+                newTile.PowerUpSprite.Origin = new Vector2(newTile.PowerUpSprite.Width / 2, newTile.PowerUpSprite.Height / 2);
 			}
 		}
 	}
