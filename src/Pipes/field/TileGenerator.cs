@@ -90,39 +90,35 @@ namespace Pipes.field
 
 		public Tile getStraightTile(float rotation)
 		{
-            StraightTile newTile = new StraightTile(new Sprite(tileImages["straight"], 1, 0, new Vector2(50, 50), 0, 1, 0.5f),
+            return new StraightTile(new Sprite(tileImages["straight"], 1, 0, new Vector2(50, 50), 0, 1, 0.5f),
                 new Sprite(tileImages["straightFill"], 60, 0, new Vector2(50, 50), 0, 1, 1, 10),
                 new Sprite(tileImages["straightIdle"], 18, 30, new Vector2(50, 50), 0, 1, .9f, 6),
-                rotation);			
-			return newTile;
+                rotation);
 		}
 
 		public Tile getLTile(float rotation)
 		{
-            LTile newTile = new LTile(new Sprite(tileImages["L"], 1, 0, new Vector2(50, 50), 0, 1, 0.5f),
+            return new LTile(new Sprite(tileImages["L"], 1, 0, new Vector2(50, 50), 0, 1, 0.5f),
                 new Sprite(tileImages["LFill"], 60, 0, new Vector2(50, 50), 0, 1, 1.0f, 10),
                 new Sprite(tileImages["LIdle"], 18, 30, new Vector2(50, 50), 0, 1, 1.0f, 6),
                 rotation);
-			return newTile;
 		}
 
 		public Tile getTTile(float rotation)
 		{
-            TTile newTile = new TTile(new Sprite(tileImages["T"], 1, 0, new Vector2(50, 50), 0, 1, 0.5f), 
+            return new TTile(new Sprite(tileImages["T"], 1, 0, new Vector2(50, 50), 0, 1, 0.5f), 
                                       new Sprite(tileImages["TFill1"], 60, 0, new Vector2(50, 50), 0, 1, 1.0f, 10),
                                       new Sprite(tileImages["TFill2"], 60, 0, new Vector2(50, 50), 0, 1, 1.0f, 10),
                                       new Sprite(tileImages["TIdle"], 18, 30, new Vector2(50, 50), 0, 1, 1.0f, 6),
                 rotation);
-			return newTile;
 		}
 
 		public Tile getCrossTile(float rotation)
 		{
-            CrossTile newTile = new CrossTile(new Sprite(tileImages["+"], 1, 0, new Vector2(50, 50), 0, 1, 0.5f),
+            return new CrossTile(new Sprite(tileImages["+"], 1, 0, new Vector2(50, 50), 0, 1, 0.5f),
                                               new Sprite(tileImages["+Fill"], 60, 0, new Vector2(50, 50), 0, 1, 1.0f, 10),
                                               new Sprite(tileImages["+Idle"], 18, 30, new Vector2(50, 50), 0, 1, 1.0f, 6),
                 rotation);
-			return newTile;
 		}
 
 		public void givePowerUpTo(Tile newTile)
