@@ -37,17 +37,16 @@ namespace Pipes
             string BlockName = "PV-" + block.Name;
 
             Document CurDoc = Application.DocumentManager.MdiActiveDocument;
-            Database db_= CurDoc.Database;
-            Editor ed = CurDoc.Editor;
+            Database db = CurDoc.Database;
 
             // The document is locked so the database can be written even when this runs outside a
             // command, such as from a palette or event.
             using (CurDoc.LockDocument())
             {
-                using (Transaction trans = db_.TransactionManager.StartTransaction())
+                using (Transaction trans = db.TransactionManager.StartTransaction())
                 {
                     BlockTable blockTable;
-                    blockTable = trans.GetObject(db_.BlockTableId, OpenMode.ForRead) as BlockTable; //'Get the block table from the drawing
+                    blockTable = trans.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable; //'Get the block table from the drawing
 
                     BlockTableRecord blockTableRecord;
                     // The indexer throws if no definition with that name exists, so LoadBlocks
@@ -62,7 +61,7 @@ namespace Pipes
                         // The reference is appended to the current space and registered with the
                         // transaction before any attribute is added, because attributes can only
                         // be appended to a reference that is already in the database.
-                        ownerBlockTableRecord = trans.GetObject(db_.CurrentSpaceId, OpenMode.ForWrite) as BlockTableRecord;
+                        ownerBlockTableRecord = trans.GetObject(db.CurrentSpaceId, OpenMode.ForWrite) as BlockTableRecord;
                         ownerBlockTableRecord.AppendEntity(acBlkRef);
                         trans.AddNewlyCreatedDBObject(acBlkRef, true);
 
@@ -157,13 +156,12 @@ namespace Pipes
         public void removeBlock(BlockReference block)
         {
             Document CurDoc = Application.DocumentManager.MdiActiveDocument;
-            Database db_ = CurDoc.Database;
-            Editor ed = CurDoc.Editor;
+            Database db = CurDoc.Database;
 
             using (CurDoc.LockDocument())
             {
                     //Start a transaction
-                    using (Transaction trans = db_.TransactionManager.StartTransaction())
+                    using (Transaction trans = db.TransactionManager.StartTransaction())
                     {
                         //Open the Block reference for write
                         BlockReference br = trans.GetObject(block.Id, OpenMode.ForWrite) as BlockReference;

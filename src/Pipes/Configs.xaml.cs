@@ -56,17 +56,17 @@ namespace Pipes
             this.surface.Items.Clear();
             int num = 0;
             int selectedIndex = 0;
-            foreach (MyClass.ComboBoxItems pik in StylesOpt.getSurfaces())
+            foreach (MyClass.ComboBoxItems item in StylesOpt.getSurfaces())
             {
                 // When no surface is stored yet, the first listed surface becomes the default and
                 // is saved; after that the setting is not empty, so later items do not replace it.
                 if (Properties.Settings.Default.surfaceRef == "")
                 {
-                    Properties.Settings.Default.surfaceRef = pik.Name;
+                    Properties.Settings.Default.surfaceRef = item.Name;
                     Properties.Settings.Default.Save();
                 }
-                this.surface.Items.Add((object)pik.Name);
-                if (pik.Name == Properties.Settings.Default.surfaceRef)
+                this.surface.Items.Add(item.Name);
+                if (item.Name == Properties.Settings.Default.surfaceRef)
                     selectedIndex = num;
                 ++num;
             }
@@ -80,23 +80,22 @@ namespace Pipes
         /// </summary>
         public void InitCatalog()
         {
-            ComboBox items = this.catalog;
-            items.Items.Clear();
+            this.catalog.Items.Clear();
             int num = 0;
             int selectedIndex = 0;
-            foreach (MyClass.ComboBoxItems pik in StylesOpt.GetCatalog())
+            foreach (MyClass.ComboBoxItems item in StylesOpt.GetCatalog())
             {
                 if (Properties.Settings.Default.catalog == "")
                 {
-                    Properties.Settings.Default.catalog = pik.Name;
+                    Properties.Settings.Default.catalog = item.Name;
                     Properties.Settings.Default.Save();
                 }
-                items.Items.Add((object)pik.Name);
-                if (pik.Name == Properties.Settings.Default.catalog)
+                this.catalog.Items.Add(item.Name);
+                if (item.Name == Properties.Settings.Default.catalog)
                     selectedIndex = num;
                 ++num;
             }
-            items.SelectedIndex = selectedIndex;
+            this.catalog.SelectedIndex = selectedIndex;
         }
 
         public void InitCover()

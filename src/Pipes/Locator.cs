@@ -48,15 +48,13 @@ namespace Pipes
 
             // A full name such as "ClosedXML, Version=..., Culture=neutral" is cut at the first
             // comma, giving ClosedXML.dll in the stored folder; the version is ignored.
-            int test = args.Name.IndexOf(",");
-            if (test > -1)
+            int commaIndex = args.Name.IndexOf(",");
+            if (commaIndex > -1)
             {
                 try
                 {
-                    string test2 = args.Name.Substring(0, test);
-                    string asmPath = string.Empty;
-
-                    asmPath = _path + @"\" + test2 + ".dll";
+                    string assemblyName = args.Name.Substring(0, commaIndex);
+                    string asmPath = _path + @"\" + assemblyName + ".dll";
                     if (File.Exists(asmPath))
                         return Assembly.LoadFrom(asmPath);
                 }

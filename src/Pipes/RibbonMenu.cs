@@ -13,7 +13,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.Windows;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using ImageFormat = System.Drawing.Imaging.ImageFormat;
-using MediaFormat = System.Windows.Media.ImageSource;
 
 namespace Pipes
 {
@@ -56,13 +55,13 @@ namespace Pipes
             {
                 var ms = new System.IO.MemoryStream();
                 image.Save(ms, ImageFormat.Png);
-                MediaFormat bi = new BitmapImage();
-                ((BitmapImage)bi).BeginInit();
-                ((BitmapImage)bi).StreamSource = ms;
-                ((BitmapImage)bi).DecodePixelHeight = height;
-                ((BitmapImage)bi).DecodePixelWidth = width;
-                ((BitmapImage)bi).EndInit();
-                return (BitmapImage)bi;
+                BitmapImage bi = new BitmapImage();
+                bi.BeginInit();
+                bi.StreamSource = ms;
+                bi.DecodePixelHeight = height;
+                bi.DecodePixelWidth = width;
+                bi.EndInit();
+                return bi;
             }
         }
 
