@@ -14,34 +14,34 @@ namespace Pipes
         /// The tray item is shared by every call and is removed from the status bar only by the
         /// Closed handler.
         /// </summary>
-        private TrayItem ti = new TrayItem();
-        private TrayItemBubbleWindow bw = new TrayItemBubbleWindow();
+        private TrayItem trayItem = new TrayItem();
+        private TrayItemBubbleWindow bubbleWindow = new TrayItemBubbleWindow();
         public void StatusBarBalloon(string notify)
         {
             // A closed bubble window is disposed, so each call shows a new one.
-            bw = new TrayItemBubbleWindow();
+            bubbleWindow = new TrayItemBubbleWindow();
 
-            Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.TrayItems.Add(ti);
+            Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.TrayItems.Add(trayItem);
 
             // Only the title carries the notice; the two body lines are filled with a single
             // space.
-            bw.Title = notify;  //"Mensaje"
-            bw.Text = " ";
-            bw.Text2 = " ";
-            bw.IconType = Autodesk.AutoCAD.Windows.IconType.Info;
+            bubbleWindow.Title = notify;  //"Mensaje"
+            bubbleWindow.Text = " ";
+            bubbleWindow.Text2 = " ";
+            bubbleWindow.IconType = Autodesk.AutoCAD.Windows.IconType.Info;
 
-            ti.ShowBubbleWindow(bw);
+            trayItem.ShowBubbleWindow(bubbleWindow);
             Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.Update();
 
             // Errors raised while the tray item is being removed are swallowed, so closing a
             // bubble never throws.
-            bw.Closed += (object o, TrayItemBubbleWindowClosedEventArgs args) =>
+            bubbleWindow.Closed += (object o, TrayItemBubbleWindowClosedEventArgs args) =>
             {
                 //Remove from TrayItem collection
-                //The BW is immediately disposed when it is closed
+                //The bubble window is immediately disposed when it is closed
                 try
                 {
-                    Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.TrayItems.Remove(ti);
+                    Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.TrayItems.Remove(trayItem);
                     Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.Update();
                 }
                 catch
@@ -57,24 +57,24 @@ namespace Pipes
         /// </summary>
         public void StatusBarBalloon2lines(string notify, string text)
         {
-            bw = new TrayItemBubbleWindow();
-            Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.TrayItems.Add(ti);
+            bubbleWindow = new TrayItemBubbleWindow();
+            Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.TrayItems.Add(trayItem);
 
-            bw.Title = notify;  //"Mensaje"
-            bw.Text = text;
-            bw.Text2 = " ";
-            bw.IconType = Autodesk.AutoCAD.Windows.IconType.Info;
+            bubbleWindow.Title = notify;  //"Mensaje"
+            bubbleWindow.Text = text;
+            bubbleWindow.Text2 = " ";
+            bubbleWindow.IconType = Autodesk.AutoCAD.Windows.IconType.Info;
 
-            ti.ShowBubbleWindow(bw);
+            trayItem.ShowBubbleWindow(bubbleWindow);
             Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.Update();
 
-            bw.Closed += (object o, TrayItemBubbleWindowClosedEventArgs args) =>
+            bubbleWindow.Closed += (object o, TrayItemBubbleWindowClosedEventArgs args) =>
             {
                 //Remove from TrayItem collection
-                //The BW is immediately disposed when it is closed
+                //The bubble window is immediately disposed when it is closed
                 try
                 {
-                    Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.TrayItems.Remove(ti);
+                    Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.TrayItems.Remove(trayItem);
                     Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.Update();
                 }
                 catch
@@ -91,7 +91,7 @@ namespace Pipes
         public void CloseBarBalloon()
         {
 
-            ti.CloseBubbleWindows();
+            trayItem.CloseBubbleWindows();
         }
     }
 }

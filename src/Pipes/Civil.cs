@@ -77,16 +77,16 @@ namespace Pipes
         /// </summary>
         public static void CreatePressurePipes()
         {
-            Balloon bln = new Balloon();
+            Balloon balloon = new Balloon();
 
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
 
-            bln.StatusBarBalloon2lines("Vista de Perfil", "Seleccione el punto donde desea insertar las vistas de perfil");
+            balloon.StatusBarBalloon2lines("Vista de Perfil", "Seleccione el punto donde desea insertar las vistas de perfil");
             PromptPointResult ppr = ed.GetPoint("Select point");
             // On cancel the previous profilePoint is kept and the balloon stays open.
             if (ppr.Status == PromptStatus.OK)
             {
-                bln.CloseBarBalloon();
+                balloon.CloseBarBalloon();
                 profilePoint = ppr.Value;
             }
 
@@ -166,7 +166,7 @@ namespace Pipes
                 }              
 
             }
-            bln.StatusBarBalloon("La importación está terminada");
+            balloon.StatusBarBalloon("La importación está terminada");
         }
 
         /// <summary>
@@ -247,10 +247,8 @@ namespace Pipes
         public static StyleCollectionBase GetPressurePartsListsExt(StylesRoot styles)
         {
             Type type = typeof(StylesRootPressurePipesExtension);
-            var mis = type.GetMethods(BindingFlags.NonPublic | BindingFlags.Static);
-            var x = mis[0].Invoke(null, new object[] { styles }) as StyleCollectionBase;
-
-            return (StyleCollectionBase)x;
+            var methods = type.GetMethods(BindingFlags.NonPublic | BindingFlags.Static);
+            return methods[0].Invoke(null, new object[] { styles }) as StyleCollectionBase;
         }
 
         
@@ -270,23 +268,17 @@ namespace Pipes
             using (var tr = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase.TransactionManager.StartTransaction())
             {
                 var alignment = tr.GetObject(align.alignID, OpenMode.ForRead) as Alignment;
-                var name = pipeName;
                 // The network references the alignment, surface and part list so its parts can be
                 // sized and drawn against them.
                 var pressurePipeNetworkId = Autodesk.Civil.DatabaseServices.PressurePipeNetwork.Create(db, pipeName);
                 var pressurePipeNetwork = tr.GetObject(pressurePipeNetworkId, OpenMode.ForWrite) as PressurePipeNetwork;
                 pressurePipeNetwork.ReferenceAlignmentId = align.alignID;
-                var surfaceId = surfaceReference;
-                pressurePipeNetwork.ReferenceSurfaceId = surfaceId;
+                pressurePipeNetwork.ReferenceSurfaceId = surfaceReference;
                 pressurePipeNetwork.PartsListId = pressurePartList;
 
                 ProfileView pView = tr.GetObject(align.profViewID, OpenMode.ForWrite) as ProfileView;
-                ProfileViewStyle pViewStyle = tr.GetObject(pView.StyleId, OpenMode.ForRead) as ProfileViewStyle;
 
                 Profile surfaceProfile = tr.GetObject(align.surfaceProfileId, OpenMode.ForWrite) as Profile;
-                GraphStyle graphStyle = pViewStyle.GraphStyle;
-                double vertExag = graphStyle.VerticalExaggeration;
-                double vertScale = graphStyle.VerticalScale;
 
                 // Cover depth is a real depth, not scaled by the view's vertical exaggeration; with
                 // cover 1.2 the pipe sits 1.2 units below the ground profile.
@@ -536,15 +528,11 @@ namespace Pipes
 
                 var alignment = tr.GetObject(align.alignID, OpenMode.ForRead) as Alignment;
                 ProfileView pView = tr.GetObject(align.profViewID, OpenMode.ForWrite) as ProfileView;
-                ProfileViewStyle pViewStyle = tr.GetObject(pView.StyleId, OpenMode.ForRead) as ProfileViewStyle;
 
                 Profile surfaceProfile = tr.GetObject(align.surfaceProfileId, OpenMode.ForWrite) as Profile;
                 Profile rasante = tr.GetObject(align.rasanteId, OpenMode.ForWrite) as Profile;
 
 
-                GraphStyle graphStyle = pViewStyle.GraphStyle;
-                double vertExag = graphStyle.VerticalExaggeration;
-                double vertScale = graphStyle.VerticalScale;
 
                 // Cover and arcia are real depths, not scaled by the vertical exaggeration.
                 double upPipe = distanceToSurface;
@@ -558,7 +546,7 @@ namespace Pipes
                 var pipeIds = network.GetPipeIds();
 
                 // The maxSlope setting is a percentage; 5 becomes 0.05.
-                double double_maxSlope = maxSlope / 100;
+                double slopeLimit = maxSlope / 100;
 
                 ProgressMeter meter = new ProgressMeter();
                 meter.SetLimit(Convert.ToInt32(pipeIds.Count));
@@ -577,19 +565,19 @@ namespace Pipes
                             pp.StartPoint = ppAnterior.EndPoint;
                         }
                     }
-                    // The comparison uses absolute values, so the sign of double_maxSlope left
+                    // The comparison uses absolute values, so the sign of slopeLimit left
                     // over from an earlier pipe does not affect which pipes are changed.
-                    if (Math.Abs(pp.Slope) > Math.Abs(double_maxSlope))
+                    if (Math.Abs(pp.Slope) > Math.Abs(slopeLimit))
                     {
-                        double_maxSlope = Math.Abs(double_maxSlope);
+                        slopeLimit = Math.Abs(slopeLimit);
                         if (pp.Slope < 0)
                         {
-                            double_maxSlope *= -1;
+                            slopeLimit *= -1;
                         }
                         // The new end elevation is the start elevation plus the signed limit
                         // times the centre-to-centre length. With start 100, length 6 and positive
                         // slope at limit 0.05, the end becomes 100.3.
-                        double deltaZ = pp.StartElevation + double_maxSlope * pp.Length3DCenterToCenter;
+                        double deltaZ = pp.StartElevation + slopeLimit * pp.Length3DCenterToCenter;
                         Point3d tmppoint = pp.EndPoint;
                         pp.EndPoint = new Point3d(tmppoint.X, tmppoint.Y, deltaZ);
                     }
