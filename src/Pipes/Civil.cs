@@ -532,8 +532,6 @@ namespace Pipes
                 Profile surfaceProfile = tr.GetObject(align.surfaceProfileId, OpenMode.ForWrite) as Profile;
                 Profile rasante = tr.GetObject(align.rasanteId, OpenMode.ForWrite) as Profile;
 
-
-
                 // Cover and arcia are real depths, not scaled by the vertical exaggeration.
                 double upPipe = distanceToSurface;
                 double upArcia = arcia;
